@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// The scene, built in code as the engine would load it: the host and the tests start from it.
+public static class Scene
+{
+	static GameObject Add(string name, GameObject parent, float y = 0f)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent?.transform;
+		go.transform.position = new Vector3(0f, y, 0f);
+		return go;
+	}
+
+	static List<GameObject> Row(string name, GameObject parent)
+	{
+		return Enumerable.Range(0, 3).Select(index => Add(name + index, parent, 0.5f - 0.3f * index)).ToList();
+	}
+
+	static GameObject Closed(string name)
+	{
+		var go = Add(name, null);
+		go.active = false;
+		return go;
+	}
+
+	public static Dictionary<string, GameObject> Build()
+	{
+		Engine.Reset();
+		var roots = new List<GameObject> { Add("Managers", null) };
+		roots[0].AddComponent<Crypt>();
+		roots[0].AddComponent<GameManager>();
+		roots[0].AddComponent<SaveManager>();
+		roots[0].AddComponent<GameLibrary>();
+		roots[0].AddComponent<MasterManager>();
+		
+		foreach (var name in new[] { "LoadGame", "NewGame" })
+		{
+			var go = Closed(name);
+			var screen = go.AddComponent<LoadGameScreen>();
+			screen.isOverride = name == "NewGame";
+			screen.labels = Row("Slot", go).Select(slot => slot.AddComponent<UILabel>()).ToList();
+			screen.labelsPlace = Row("Place", go).Select(place => place.AddComponent<UILabel>()).ToList();
+			screen.gamePlusBtns = Row("GamePlus", go);
+			screen.lastplayedGameIcon = Add("LastPlayed", go);
+			roots.Add(go);
+		}
+		
+		var gold = Closed("GetGold");
+		var getGold = gold.AddComponent<GetGoldScreen>();
+		getGold.buttons = Add("Buttons", gold);
+		getGold.loading = Add("Loading", gold);
+		roots.Add(gold);
+		
+		var hud = Add("HUD", null).AddComponent<HUD>();
+		for (int index = 0; index < 5; index++)
+		{
+			var panel = Add("Player" + index, hud.gameObject);
+			Add("Background", panel).AddComponent<UISprite>();
+			Add("Level", panel).AddComponent<UILabel>();
+			Add("Slider-Health", panel).AddComponent<UISlider>();
+			Add("Slider-Mana", panel).AddComponent<UISlider>();
+			Add("Dead", panel);
+			Add("LevelUp", panel);
+			hud.playersHUD.Add(panel);
+			hud.experiencePlayersHUD.Add(Add("Experience" + index, hud.gameObject));
+			hud.experiencePlayersHUD[index].AddComponent<UISlider>();
+		}
+		for (int index = 0; index < 8; index++)
+		{
+			var panel = Add("Monster" + index, hud.gameObject);
+			panel.AddComponent<UISlicedSprite>().spriteName = "button";
+			Add("Slider-Health", panel).AddComponent<UISlider>();
+			Add("Slider-HealthCurrent", panel).AddComponent<UISlider>();
+			hud.monstersHUD.Add(panel);
+		}
+		roots.Add(hud.gameObject);
+		
+		var dialog = Closed("Dialog").AddComponent<Dialog>();
+		dialog.title = Add("Title", dialog.gameObject).AddComponent<UILabel>();
+		dialog.text = Add("Text", dialog.gameObject).AddComponent<UILabel>();
+		dialog.yesButton = Add("Yes", dialog.gameObject);
+		dialog.noButton = Add("No", dialog.gameObject);
+		dialog.okButton = Add("OK", dialog.gameObject);
+		roots.Add(dialog.gameObject);
+		
+		var chat = Add("Chat", null).AddComponent<ChatManager>();
+		chat.label = chat.gameObject.AddComponent<UILabel>();
+		roots.Add(chat.gameObject);
+		
+		roots.Where(root => !root.active).ToList().ForEach(root => root.SetActiveRecursively(false));
+		return roots.ToDictionary(root => root.name);
+	}
+}
