@@ -18,40 +18,32 @@ public static class Scene
 		return Enumerable.Range(0, 3).Select(index => Add(name + index, parent, 0.5f - 0.3f * index)).ToList();
 	}
 
-	static GameObject Closed(string name)
-	{
-		var go = Add(name, null);
-		go.active = false;
-		return go;
-	}
-
 	public static Dictionary<string, GameObject> Build()
 	{
 		Engine.Reset();
-		var roots = new List<GameObject> { Add("Managers", null) };
-		roots[0].AddComponent<Crypt>();
-		roots[0].AddComponent<GameManager>();
-		roots[0].AddComponent<SaveManager>();
-		roots[0].AddComponent<GameLibrary>();
-		roots[0].AddComponent<MasterManager>();
+		var managers = Add("Managers", null);
+		managers.AddComponent<Crypt>();
+		managers.AddComponent<GameManager>();
+		managers.AddComponent<SaveManager>();
+		managers.AddComponent<GameLibrary>();
+		managers.AddComponent<MasterManager>();
 		
-		foreach (var name in new[] { "LoadGame", "NewGame" })
+		// The screens and the dialog start closed: they are made inactive before their scripts are added
+		var roots = new[] { "LoadGame", "NewGame", "GetGold", "Dialog" }.Select(name => Add(name, null)).ToList();
+		roots.ForEach(root => root.active = false);
+		foreach (var go in roots.Take(2))
 		{
-			var go = Closed(name);
 			var screen = go.AddComponent<LoadGameScreen>();
-			screen.isOverride = name == "NewGame";
+			screen.isOverride = go.name == "NewGame";
 			screen.labels = Row("Slot", go).Select(slot => slot.AddComponent<UILabel>()).ToList();
 			screen.labelsPlace = Row("Place", go).Select(place => place.AddComponent<UILabel>()).ToList();
 			screen.gamePlusBtns = Row("GamePlus", go);
 			screen.lastplayedGameIcon = Add("LastPlayed", go);
-			roots.Add(go);
 		}
 		
-		var gold = Closed("GetGold");
-		var getGold = gold.AddComponent<GetGoldScreen>();
-		getGold.buttons = Add("Buttons", gold);
-		getGold.loading = Add("Loading", gold);
-		roots.Add(gold);
+		var getGold = roots[2].AddComponent<GetGoldScreen>();
+		getGold.buttons = Add("Buttons", roots[2]);
+		getGold.loading = Add("Loading", roots[2]);
 		
 		var hud = Add("HUD", null).AddComponent<HUD>();
 		for (int index = 0; index < 5; index++)
@@ -75,21 +67,19 @@ public static class Scene
 			Add("Slider-HealthCurrent", panel).AddComponent<UISlider>();
 			hud.monstersHUD.Add(panel);
 		}
-		roots.Add(hud.gameObject);
 		
-		var dialog = Closed("Dialog").AddComponent<Dialog>();
+		var dialog = roots[3].AddComponent<Dialog>();
 		dialog.title = Add("Title", dialog.gameObject).AddComponent<UILabel>();
 		dialog.text = Add("Text", dialog.gameObject).AddComponent<UILabel>();
 		dialog.yesButton = Add("Yes", dialog.gameObject);
 		dialog.noButton = Add("No", dialog.gameObject);
 		dialog.okButton = Add("OK", dialog.gameObject);
-		roots.Add(dialog.gameObject);
 		
 		var chat = Add("Chat", null).AddComponent<ChatManager>();
 		chat.label = chat.gameObject.AddComponent<UILabel>();
-		roots.Add(chat.gameObject);
 		
-		roots.Where(root => !root.active).ToList().ForEach(root => root.SetActiveRecursively(false));
+		roots.ForEach(root => root.SetActiveRecursively(false));
+		roots.AddRange(new[] { managers, hud.gameObject, chat.gameObject });
 		return roots.ToDictionary(root => root.name);
 	}
 }
