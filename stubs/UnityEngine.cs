@@ -127,7 +127,7 @@ namespace UnityEngine
 
 	public static class Engine
 	{
-		public static float time;
+		static float time;
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static List<(MonoBehaviour owner, IEnumerator routine, float at)> coroutines = new List<(MonoBehaviour, IEnumerator, float)>();
 
