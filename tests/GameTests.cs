@@ -47,12 +47,16 @@ public class GameTests
 		return (name == null ? go : go.transform.FindChild(name).gameObject).GetComponent<T>();
 	}
 
-	void Slot(int index, string days, string gamePlus)
+	void Slot(int index, string days, string gamePlus, bool available = false)
 	{
 		prefs.setPlayerPrefs("SavedGame_" + index, "1");
 		prefs.setPlayerPrefs(index + "campaignDuration", days);
 		prefs.setPlayerPrefs(index + "place", "Desert Ruins");
 		prefs.setPlayerPrefs(index + "gamePlus", gamePlus);
+		if (available)
+		{
+			prefs.setPlayerPrefs(index + "gamePlusAvailable", "1");
+		}
 	}
 
 	int Saved(string key)
@@ -64,8 +68,7 @@ public class GameTests
 	public void LoadScreenListsTheSlots()
 	{
 		Slot(0, "1", "0");
-		Slot(1, "3", "2");
-		prefs.setPlayerPrefs("1gamePlusAvailable", "1");
+		Slot(1, "3", "2", true);
 		scene["LoadGame"].SetActiveRecursively(true);
 		var screen = Part<LoadGameScreen>(scene["LoadGame"]);
 		
@@ -101,8 +104,7 @@ public class GameTests
 	[Fact]
 	public void NewGameAsksBeforeReplacingASavedSlot()
 	{
-		Slot(0, "5", "2");
-		prefs.setPlayerPrefs("0gamePlusAvailable", "1");
+		Slot(0, "5", "2", true);
 		prefs.setPlayerPrefs("0gold", "700");
 		Press("NewGame", "GamePlus", 0);
 		Answer("Yes");
@@ -125,8 +127,7 @@ public class GameTests
 	[Fact]
 	public void NewGamePlusUpgradesTheSlotOnYesOnly()
 	{
-		Slot(0, "9", "1");
-		prefs.setPlayerPrefs("0gamePlusAvailable", "1");
+		Slot(0, "9", "1", true);
 		prefs.setPlayerPrefs("0Quest", "3");
 		Press("LoadGame", "GamePlus", 0);
 		Answer("No");
