@@ -90,7 +90,7 @@ public class GetGoldScreen : MonoBehaviour
 		{
 			GameManager.Instance.GainGold(300);
 			
-			GameManager.Instance.GainGold(Mathf.RoundToInt((float)300 * GameManager.Instance.goldBonusWhenBought));
+			GameManager.Instance.GainGold(Mathf.RoundToInt(300 * GameManager.Instance.goldBonusWhenBought));
 			
 			Crypt.Instance.SaveLocalFile();
 		}
@@ -98,7 +98,7 @@ public class GetGoldScreen : MonoBehaviour
 		{
 			GameManager.Instance.GainGold(800);
 			
-			GameManager.Instance.GainGold(Mathf.RoundToInt((float)800 * GameManager.Instance.goldBonusWhenBought));
+			GameManager.Instance.GainGold(Mathf.RoundToInt(800 * GameManager.Instance.goldBonusWhenBought));
 			
 			Crypt.Instance.SaveLocalFile();
 		}
@@ -106,7 +106,7 @@ public class GetGoldScreen : MonoBehaviour
 		{
 			GameManager.Instance.GainGold(1500);
 			
-			GameManager.Instance.GainGold(Mathf.RoundToInt((float)1500 * GameManager.Instance.goldBonusWhenBought));
+			GameManager.Instance.GainGold(Mathf.RoundToInt(1500 * GameManager.Instance.goldBonusWhenBought));
 			
 			Crypt.Instance.SaveLocalFile();
 		}
@@ -114,7 +114,7 @@ public class GetGoldScreen : MonoBehaviour
 		{
 			GameManager.Instance.GainGold(10000);
 			
-			GameManager.Instance.GainGold(Mathf.RoundToInt((float)10000 * GameManager.Instance.goldBonusWhenBought));
+			GameManager.Instance.GainGold(Mathf.RoundToInt(10000 * GameManager.Instance.goldBonusWhenBought));
 			
 			Crypt.Instance.SaveLocalFile();
 		}
@@ -122,7 +122,7 @@ public class GetGoldScreen : MonoBehaviour
 		{
 			GameManager.Instance.GainGold(50000);
 			
-			GameManager.Instance.GainGold(Mathf.RoundToInt((float)50000 * GameManager.Instance.goldBonusWhenBought));
+			GameManager.Instance.GainGold(Mathf.RoundToInt(50000 * GameManager.Instance.goldBonusWhenBought));
 			
 			Crypt.Instance.SaveLocalFile();
 		}
