@@ -130,7 +130,7 @@ public class LoadGameScreen : MonoBehaviour
 			Crypt.Instance.setPlayerPrefs(index + "gamePlus", (Crypt.Instance.getPlayerPrefsInt(index + "gamePlus") + 1).ToString());
 			Crypt.Instance.deleteKey(index + "QuestsCompleted");
 			Crypt.Instance.deleteKey(index + "Quest");
-			Crypt.Instance.setPlayerPrefs(index + "InitialQuestNotCompleted", "1".ToString());
+			Crypt.Instance.setPlayerPrefs(index + "InitialQuestNotCompleted", "1");
 			Crypt.Instance.setPlayerPrefs(index + "place", GameLibrary.Instance.campaigns[0].initialPlace);
 			gamePlusBtns[index].SetActiveRecursively(false);
 			
